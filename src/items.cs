@@ -1,5 +1,23 @@
 using UnityEngine;
 
+/// <summary>
+/// Something the garage sells; FGMenu charges its price when it is bought.
+/// </summary>
+[System.Serializable]
+public class Item
+{
+	public int price;
+}
+/// <summary>
+/// A paint or window film: the material goes into slot 0 of the renderer in model, one per car.
+/// </summary>
+[System.Serializable]
+public class ColorItem : Item
+{
+	public Material material;
+	public GameObject[] model;
+}
+
 [System.Serializable]
 public class Spoiler : Item
 {
