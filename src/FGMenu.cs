@@ -92,6 +92,7 @@ public class FGMenu : MonoBehaviour
         LoadCamber();
         LoadSpoiler();
         LoadColor();
+        LoadWindowFilm();
         LoadPlate();
 
         // Runs for the whole menu lifetime and only acts while the air suspension panel is shown.
@@ -531,6 +532,7 @@ public class FGMenu : MonoBehaviour
 
     public void SetSpringBySlider()
     {
+        currentFrontSpring = sliderSpringF.value; currentRearSpring = sliderSpringR.value;
         RCC_Customization.SetFrontSuspensionsTargetPos(RCC_SceneManager.Instance.activePlayerVehicle, sliderSpringF.value);
         RCC_Customization.SetRearSuspensionsTargetPos(RCC_SceneManager.Instance.activePlayerVehicle, sliderSpringR.value);
     }
