@@ -27,7 +27,7 @@ public class FGGame : MonoBehaviour
 	/// Thresholds of currentDrift at which the multiplier steps up; a tier's slider spans the gap
 	/// to the next entry, e.g. tier 1 runs from 50 to 150.
 	/// </summary>
-	public float[] driftFactorLimits = new float[] {0f, 50f, 150f, 350f, 750f, 1550f};
+	public float[] driftFactorLimits = new float[] {0f, 50f, 150f, 350f, 750f, 1550f, 3150f, 6350f, 12750f, 25550f, 51150f, 102350f, 204750f, 409550f, 819150f, 1638350f, 3276750f};
 	int driftFactor = 1;
 	int driftTier = 1;
 	public GameObject panelDriftCollect;
@@ -559,6 +559,9 @@ public class FGGame : MonoBehaviour
 				PlayerPrefs.SetInt("balance", PlayerPrefs.GetInt("balance", 0) + (int)(totalDrift * 0.2f * levelDriftPointMoneyFactor));
 			}
 		}
+		// Completed levels of both modes make up the progress that the menu shows.
+		if (levelCompleted)
+		PlayerPrefs.SetInt("level", PlayerPrefs.GetInt("level", 0) + 1);
 		panelEndGame.SetActive(true);
 		if (showAd)
 		{
@@ -613,7 +616,7 @@ public class FGGame : MonoBehaviour
 			{
 				panelCurrentMoney.SetActive(true);
 				panelTimer.SetActive(false);
-				textCurrentMoney.text = PlayerPrefs.GetInt("balance").ToString("0.000");
+				textCurrentMoney.text = PlayerPrefs.GetInt("balance").ToString("0,000");
 			}
 		}
 		else
@@ -640,7 +643,7 @@ public class FGGame : MonoBehaviour
 			{
 				panelCurrentMoney.SetActive(true);
 				panelTimer.SetActive(false);
-				textCurrentMoney.text = PlayerPrefs.GetInt("balance").ToString("0.000");
+				textCurrentMoney.text = PlayerPrefs.GetInt("balance").ToString("0,000");
 			}
 		}
 		// Free modes have no time limit.
