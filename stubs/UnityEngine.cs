@@ -112,22 +112,18 @@ namespace UnityEngine
                     {
                         var value = field.GetValue(c);
                         if (value is Object o && map.TryGetValue(o, out var mapped)) field.SetValue(c, mapped);
-                        else if (value is Object[] array) field.SetValue(c, array.Select(e => e != null && map.TryGetValue(e, out var m) ? m : e).ToArray().CastTo(array));
+                        else if (value is Object[] array)
+                        {
+                            var copy = (Object[])array.Clone();
+                            for (int i = 0; i < copy.Length; i++)
+                                if (copy[i] != null && map.TryGetValue(copy[i], out var element)) copy[i] = element;
+                            field.SetValue(c, copy);
+                        }
                     }
             var root = (GameObject)map[this];
             root.name += "(Clone)";
             EnginePlayer.Wake();
             return root;
-        }
-    }
-
-    static class ArrayExtensions
-    {
-        public static Array CastTo(this Object[] values, Array like)
-        {
-            var array = Array.CreateInstance(like.GetType().GetElementType(), values.Length);
-            Array.Copy(values, array, values.Length);
-            return array;
         }
     }
 
@@ -262,8 +258,7 @@ namespace UnityEngine
 
     public static class Random
     {
-        static System.Random random = new();
-        public static void InitState(int seed) => random = new System.Random(seed);
+        static readonly System.Random random = new();
         public static int Range(int minInclusive, int maxExclusive) => random.Next(minInclusive, maxExclusive);
     }
 
