@@ -89,7 +89,8 @@ namespace UnityEngine
         internal GameObject Clone()
         {
             var map = new Dictionary<Object, Object>();
-            foreach (var source in Tree())
+            var tree = Tree().ToList();
+            foreach (var source in tree)
             {
                 var copy = new GameObject(source.name) { tag = source.tag, activeSelf = source.activeSelf };
                 map[source] = copy;
@@ -97,6 +98,11 @@ namespace UnityEngine
                 copy.transform.position = source.transform.position;
                 copy.transform.rotation = source.transform.rotation;
                 copy.transform.parent = source.transform.parent == null ? null : (Transform)map[source.transform.parent];
+            }
+            // Components are copied once every object exists, so that no Awake runs before the references are pointed at the copy.
+            foreach (var source in tree)
+            {
+                var copy = (GameObject)map[source];
                 foreach (var component in source.components.Skip(1))
                 {
                     var c = component.Copy();
