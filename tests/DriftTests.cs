@@ -44,7 +44,7 @@ public class DriftTests
     [Fact]
     public void TheTierStepsUpOnlyPastEachThreshold()
     {
-        var game = Drift(2);
+        Drift(2);
         Run("drive 50 30");
         FGGame.currentDrift = 50f;
         Run("wait 0.05");
