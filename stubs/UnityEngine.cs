@@ -314,7 +314,7 @@ namespace UnityEngine
     /// <summary>Kept in a file, so that what is saved survives a restart.</summary>
     public static class PlayerPrefs
     {
-        public static string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "driftgame", "playerprefs.txt");
+        public static string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "driftgame", "playerprefs.txt");
         static Dictionary<string, object> values;
         static string loadedPath;
 
