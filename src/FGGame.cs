@@ -473,7 +473,7 @@ public class FGGame : MonoBehaviour
 				carCamera.cameraMode = RCC_Camera.CameraMode.WHEEL;
 				// Banks the unfinished series so it counts toward the end result.
 				if (currentDrift >= 0)
-				totalDrift += currentDrift;
+				{totalDrift += currentDrift; currentDrift = 0;}
 				StartCoroutine(ShowEndGamePanel());
 				RCC_SceneManager.Instance.recorder.Play();
 				IsEndGame = true;
@@ -520,7 +520,7 @@ public class FGGame : MonoBehaviour
 				// The award is levelAwardBase plus 100 per saved level, e.g. level 3 gives 1000 +
 				// 300 = 1300.
 				textEndLevelAward.text = (levelAwardBase + 100 * PlayerPrefs.GetInt("mod" + mod + "level", 0)).ToString("0,000");
-				textEndTotalMoney.text = (levelAwardBase + 100 * PlayerPrefs.GetInt("mod" + mod + "level", 0) + (totalDrift * levelDriftPointMoneyFactor) * 2).ToString("0,000");
+				textEndTotalMoney.text = (levelAwardBase + 100 * PlayerPrefs.GetInt("mod" + mod + "level", 0) + (totalDrift * levelDriftPointMoneyFactor)).ToString("0,000");
 				// Paid out: the award plus 0.02 per drift point, e.g. 1300 + 5000 * 0.02 = 1400.
 				PlayerPrefs.SetInt("balance", PlayerPrefs.GetInt("balance", 0) + (int)(levelAwardBase + 100 * PlayerPrefs.GetInt("mod" + mod + "level", 0) + (totalDrift * levelDriftPointMoneyFactor)));
 			}
@@ -547,7 +547,7 @@ public class FGGame : MonoBehaviour
 			if (levelCompleted)
 			{
 				textEndLevelAward.text = (levelAwardBase + 100 * PlayerPrefs.GetInt("mod" + mod + "level", 0)).ToString("0,000");
-				textEndTotalMoney.text = (levelAwardBase + 100 * PlayerPrefs.GetInt("mod" + mod + "level", 0) + (totalDrift * levelDriftPointMoneyFactor) * 2).ToString("0,000");
+				textEndTotalMoney.text = (levelAwardBase + 100 * PlayerPrefs.GetInt("mod" + mod + "level", 0) + (totalDrift * 0.2f * levelDriftPointMoneyFactor)).ToString("0,000");
 				// Target mode pays drift money at a fifth of the rate: 5000 points give 5000 * 0.2
 				// * 0.02 = 20.
 				PlayerPrefs.SetInt("balance", PlayerPrefs.GetInt("balance", 0) + (int)(levelAwardBase + 100 * PlayerPrefs.GetInt("mod" + mod + "level", 0) + (totalDrift * 0.2f * levelDriftPointMoneyFactor)));
@@ -555,7 +555,7 @@ public class FGGame : MonoBehaviour
 			else
 			{
 				textEndLevelAward.text = "0";
-				textEndTotalMoney.text = (totalDrift * levelDriftPointMoneyFactor).ToString("0,000");
+				textEndTotalMoney.text = (totalDrift * 0.2f * levelDriftPointMoneyFactor).ToString("0,000");
 				PlayerPrefs.SetInt("balance", PlayerPrefs.GetInt("balance", 0) + (int)(totalDrift * 0.2f * levelDriftPointMoneyFactor));
 			}
 		}
@@ -578,7 +578,7 @@ public class FGGame : MonoBehaviour
 	{
 		buttonNextLevel.SetActive(false);
 		if (currentDrift >= 0)
-		totalDrift += currentDrift;
+		{totalDrift += currentDrift; currentDrift = 0;}
 		IsEndGame = true;
 		StartCoroutine(ShowEndGamePanel ());
 	}
@@ -674,7 +674,7 @@ public class FGGame : MonoBehaviour
 			panelPaused.SetActive(false);
 			panelSettings.SetActive(false);
 			Time.timeScale = 1f;
-			AudioListener.volume = 1f;
+			AudioListener.volume = PlayerPrefs.GetInt("sound", 0) == 0 ? 1f : 0f;
 		}
 	}
 	public void OpenSettings ()

@@ -374,6 +374,7 @@ public class FGMenu : MonoBehaviour
             }
             // Removing the spoiler is free and is saved at once.
             PlayerPrefs.SetInt("spoiler", id);
+            panelPurchase.SetActive(false);
         }
     }
 

@@ -119,7 +119,9 @@ public class DriftTests
         Assert.Equal(RCC_Recorder.Mode.Record, RCC_SceneManager.Instance.recorder.mode);
         float total = FGGame.totalDrift;
         Assert.True(total > 0f);
-        Run("wait 11");
+        Run("wait 10.4", "drive 50 30", "wait 0.3", "drive 0 0");
+        total += FGGame.currentDrift;
+        Run("wait 0.35");
         Assert.False(Shown("panelGame") || Shown("panelEndGame"));
         Assert.Equal(RCC_Camera.CameraMode.WHEEL, game.carCamera.cameraMode);
         Assert.Equal(RCC_Recorder.Mode.Play, RCC_SceneManager.Instance.recorder.mode);
@@ -171,8 +173,14 @@ public class DriftTests
         Drift(1);
         FGGame.totalDrift = 5000f;
         Run("ButtonNextLevel", "wait 1");
-        Assert.Equal("1,300", Text("textEndTotalMoney"));
+        Assert.Equal("1,120", Text("textEndTotalMoney"));
         Assert.Equal((1, 1000 + 1120), (PlayerPrefs.GetInt("mod1level"), PlayerPrefs.GetInt("balance")));
+        Drift(1);
+        FGGame.totalDrift = 1000f;
+        Run("drive 50 30", "wait 0.3", "drive 0 0", "wait 0.05");
+        float total = FGGame.totalDrift + FGGame.currentDrift;
+        Run("ButtonNextLevel", "wait 1");
+        Assert.Equal(total.ToString("0,000"), Text("textEndTotalDrift"));
     }
 
     [Fact]
