@@ -238,10 +238,9 @@ public class FGMenu : MonoBehaviour
 
     public Slider sliderLoading;
     private AsyncOperation async;
-    IEnumerator LoadScene(int mode)
+    IEnumerator LoadScene(int sceneId)
     {
-        // The parameter is a build index taken from modeSceneIds, not the mode number.
-        async = SceneManager.LoadSceneAsync(mode);
+        async = SceneManager.LoadSceneAsync(sceneId);
 
         while (!async.isDone)
         {
