@@ -22,7 +22,7 @@ public class FGGame : MonoBehaviour
 	/// Mode index: 0 collects drift points, 1 reaches a target score, and 2 and 3 are free modes
 	/// that pay money per drift.
 	/// </summary>
-	public static int mod;
+	public static int mode;
 	/// <summary>
 	/// Thresholds of currentDrift at which the multiplier steps up; a tier's slider spans the gap
 	/// to the next entry, e.g. tier 1 runs from 50 to 150.
@@ -75,13 +75,13 @@ public class FGGame : MonoBehaviour
 	void Awake ()
 	{
 		// A mode of -1 falls back to the scene's own mode.
-		if (mod == -1)
-		mod = sceneMode;
+		if (mode == -1)
+		mode = sceneMode;
 		// Applying the saved settings also writes them back to PlayerPrefs.
 		SetControlType(PlayerPrefs.GetInt("control", 0));
 		SetSound(PlayerPrefs.GetInt("sound", 0));
 		// Runs in Awake so the totals are reset before Start launches the drift coroutine.
-		if (mod != -1)
+		if (mode != -1)
 		LoadLevel();
 	}
 	void Start ()
@@ -100,7 +100,7 @@ public class FGGame : MonoBehaviour
 
 		// Free modes always show ads on a 60-second timer; the other modes check the rate-us panel
 		// instead.
-		if (mod == 2 || mod == 3)//mod collection free
+		if (mode == 2 || mode == 3)//mode collection free
 		{
 			showAd = true;
 			StartCoroutine(FreeModeAdTimer());
@@ -282,7 +282,7 @@ public class FGGame : MonoBehaviour
 		{
 			// Scoring ticks every 0.05 s, so a second of drifting adds up about 20 ticks of gain.
 			yield return new WaitForSeconds(0.05f);
-			if (mod == 0)
+			if (mode == 0)
 			{
 				// Goal met: the bonus doubles further gains, and the player may end early with
 				// Next Level.
@@ -295,7 +295,7 @@ public class FGGame : MonoBehaviour
 					buttonNextLevel.SetActive(true);
 				}
 			}
-			else if (mod == 1)
+			else if (mode == 1)
 			{
 				if (currentTargetDriftPoints <= totalDrift)
 				{
@@ -306,7 +306,7 @@ public class FGGame : MonoBehaviour
 					buttonNextLevel.SetActive(true);
 				}
 			}
-			else if (mod == 2)
+			else if (mode == 2)
 			{
 
 			}
@@ -396,7 +396,7 @@ public class FGGame : MonoBehaviour
 			{
 				totalDrift += currentDrift;
 				Debug.Log("Added Current Drift");
-				if (mod == 2 || mod == 3)//collentionMod or free mode
+				if (mode == 2 || mode == 3)//collentionMod or free mode
 				{
 					// Free modes pay each series into balance at once; the level modes pay on the
 					// end panel.
@@ -433,7 +433,7 @@ public class FGGame : MonoBehaviour
 			{
 				totalDrift += currentDrift;
 				Debug.Log("Added Current Drift");
-				if (mod == 2 || mod == 3)
+				if (mode == 2 || mode == 3)
 				{
 					PlayerPrefs.SetInt("balance", PlayerPrefs.GetInt("balance", 0) + (int)(currentDrift * levelDriftPointMoneyFactor));
 					textCurrentMoney.text = PlayerPrefs.GetInt("balance").ToString("0,000");
@@ -500,29 +500,29 @@ public class FGGame : MonoBehaviour
 	{
 		yield return new WaitForSeconds(1f);
 		bool levelCompleted = false;
-		if (mod == 0)
+		if (mode == 0)
 		{
 			if (completedDriftPoint == driftPointCount)
 			{
 				levelCompleted = true;
 				//next level
-				int i = PlayerPrefs.GetInt("mod" + mod + "level", 0);
+				int i = PlayerPrefs.GetInt("mod" + mode + "level", 0);
 				i += 1;
 				// After the last level the mode changes, so the award below reads the saved level
 				// of the new mode.
-				if (i < levelCounts[mod])
-				PlayerPrefs.SetInt ("mod" + mod + "level", i); else//Switch To Next Mode
-				mod = 1/*target mode*/;
+				if (i < levelCounts[mode])
+				PlayerPrefs.SetInt ("mod" + mode + "level", i); else//Switch To Next Mode
+				mode = 1/*target mode*/;
 			}
 			textEndTotalDrift.text = totalDrift.ToString ("0,000");
 			if (levelCompleted)
 			{
 				// The award is levelAwardBase plus 100 per saved level, e.g. level 3 gives 1000 +
 				// 300 = 1300.
-				textEndLevelAward.text = (levelAwardBase + 100 * PlayerPrefs.GetInt("mod" + mod + "level", 0)).ToString("0,000");
-				textEndTotalMoney.text = (levelAwardBase + 100 * PlayerPrefs.GetInt("mod" + mod + "level", 0) + (totalDrift * levelDriftPointMoneyFactor)).ToString("0,000");
+				textEndLevelAward.text = (levelAwardBase + 100 * PlayerPrefs.GetInt("mod" + mode + "level", 0)).ToString("0,000");
+				textEndTotalMoney.text = (levelAwardBase + 100 * PlayerPrefs.GetInt("mod" + mode + "level", 0) + (totalDrift * levelDriftPointMoneyFactor)).ToString("0,000");
 				// Paid out: the award plus 0.02 per drift point, e.g. 1300 + 5000 * 0.02 = 1400.
-				PlayerPrefs.SetInt("balance", PlayerPrefs.GetInt("balance", 0) + (int)(levelAwardBase + 100 * PlayerPrefs.GetInt("mod" + mod + "level", 0) + (totalDrift * levelDriftPointMoneyFactor)));
+				PlayerPrefs.SetInt("balance", PlayerPrefs.GetInt("balance", 0) + (int)(levelAwardBase + 100 * PlayerPrefs.GetInt("mod" + mode + "level", 0) + (totalDrift * levelDriftPointMoneyFactor)));
 			}
 			else
 			{
@@ -531,26 +531,26 @@ public class FGGame : MonoBehaviour
 				PlayerPrefs.SetInt("balance", PlayerPrefs.GetInt("balance", 0) + (int)(totalDrift * levelDriftPointMoneyFactor));
 			}
 		}
-		else if (mod == 1)
+		else if (mode == 1)
 		{
 			if (currentTargetDriftPoints <= totalDrift)
 			{
 				levelCompleted = true;
 				//next level
-				int i = PlayerPrefs.GetInt("mod" + mod + "level", 0);
+				int i = PlayerPrefs.GetInt("mod" + mode + "level", 0);
 				i += 1;
-				if (i < levelCounts[mod])
-				PlayerPrefs.SetInt ("mod" + mod + "level", i); else//Switch To Next Mode
-				mod = 0;
+				if (i < levelCounts[mode])
+				PlayerPrefs.SetInt ("mod" + mode + "level", i); else//Switch To Next Mode
+				mode = 0;
 			}
 			textEndTotalDrift.text = totalDrift.ToString ("0,000");
 			if (levelCompleted)
 			{
-				textEndLevelAward.text = (levelAwardBase + 100 * PlayerPrefs.GetInt("mod" + mod + "level", 0)).ToString("0,000");
-				textEndTotalMoney.text = (levelAwardBase + 100 * PlayerPrefs.GetInt("mod" + mod + "level", 0) + (totalDrift * 0.2f * levelDriftPointMoneyFactor)).ToString("0,000");
+				textEndLevelAward.text = (levelAwardBase + 100 * PlayerPrefs.GetInt("mod" + mode + "level", 0)).ToString("0,000");
+				textEndTotalMoney.text = (levelAwardBase + 100 * PlayerPrefs.GetInt("mod" + mode + "level", 0) + (totalDrift * 0.2f * levelDriftPointMoneyFactor)).ToString("0,000");
 				// Target mode pays drift money at a fifth of the rate: 5000 points give 5000 * 0.2
 				// * 0.02 = 20.
-				PlayerPrefs.SetInt("balance", PlayerPrefs.GetInt("balance", 0) + (int)(levelAwardBase + 100 * PlayerPrefs.GetInt("mod" + mod + "level", 0) + (totalDrift * 0.2f * levelDriftPointMoneyFactor)));
+				PlayerPrefs.SetInt("balance", PlayerPrefs.GetInt("balance", 0) + (int)(levelAwardBase + 100 * PlayerPrefs.GetInt("mod" + mode + "level", 0) + (totalDrift * 0.2f * levelDriftPointMoneyFactor)));
 			}
 			else
 			{
@@ -583,18 +583,18 @@ public class FGGame : MonoBehaviour
 		StartCoroutine(ShowEndGamePanel ());
 	}
 	/// <summary>
-	/// Resets the static totals, then spawns the prefab Resources/Mod{mod}/Level{n} for the saved
+	/// Resets the static totals, then spawns the prefab Resources/Mod{mode}/Level{n} for the saved
 	/// or test level.
 	/// </summary>
 	void LoadLevel ()
 	{
 		completedDriftPoint = 0; totalDrift = 0; currentDrift = 0;
-		Debug.Log ("mode" + mod);
+		Debug.Log ("mode" + mode);
 		if (!test)
 		{
-			if (mod == 0)
+			if (mode == 0)
 			{
-				GameObject levelGo = Instantiate (Resources.Load ("Mod" + mod + "/Level" + PlayerPrefs.GetInt ("mod" + mod + "level", 0))) as GameObject;
+				GameObject levelGo = Instantiate (Resources.Load ("Mod" + mode + "/Level" + PlayerPrefs.GetInt ("mod" + mode + "level", 0))) as GameObject;
 				levelGo.name = "Level";
 				// The mode 0 goal is to collect every object tagged DriftPoint in the spawned
 				// level.
@@ -602,9 +602,9 @@ public class FGGame : MonoBehaviour
 				SetDriftPointText ();
 				panelDriftCollect.SetActive (true);
 			}
-			else if (mod == 1)
+			else if (mode == 1)
 			{
-				GameObject levelGo = Instantiate (Resources.Load ("Mod" + mod + "/Level" + PlayerPrefs.GetInt ("mod" + mod + "level", 0))) as GameObject;
+				GameObject levelGo = Instantiate (Resources.Load ("Mod" + mode + "/Level" + PlayerPrefs.GetInt ("mod" + mode + "level", 0))) as GameObject;
 				levelGo.name = "Level";
 				// targetDriftPoints needs an entry for every mode 1 level index.
 				currentTargetDriftPoints = targetDriftPoints[PlayerPrefs.GetInt("mod1level", 0)];
@@ -612,7 +612,7 @@ public class FGGame : MonoBehaviour
 				panelDriftTarget.SetActive(true);
 				Debug.Log ("mode 1 actived");
 			}
-			else if (mod == 2 || mod == 3)
+			else if (mode == 2 || mode == 3)
 			{
 				panelCurrentMoney.SetActive(true);
 				panelTimer.SetActive(false);
@@ -622,24 +622,24 @@ public class FGGame : MonoBehaviour
 		else
 		{
 			// Test settings replace the mode and level; the saved level is not read here.
-			mod = testMode;
-			if (mod == 0)
+			mode = testMode;
+			if (mode == 0)
 			{
-				GameObject levelGo = Instantiate (Resources.Load ("Mod" + mod + "/Level" + testLevel)) as GameObject;
+				GameObject levelGo = Instantiate (Resources.Load ("Mod" + mode + "/Level" + testLevel)) as GameObject;
 				levelGo.name = "Level";
 				driftPointCount = GameObject.FindGameObjectsWithTag("DriftPoint").Length;
 				SetDriftPointText ();
 				panelDriftCollect.SetActive (true);
 			}
-			else if (mod == 1)
+			else if (mode == 1)
 			{
-				GameObject levelGo = Instantiate (Resources.Load ("Mod" + mod + "/Level" + testLevel)) as GameObject;
+				GameObject levelGo = Instantiate (Resources.Load ("Mod" + mode + "/Level" + testLevel)) as GameObject;
 				levelGo.name = "Level";
 				currentTargetDriftPoints = targetDriftPoints[testLevel];
 				textTargetDriftPoints.text = currentTargetDriftPoints.ToString("0,000");
 				panelDriftTarget.SetActive(true);
 			}
-			else if (mod == 2 || mod == 3)
+			else if (mode == 2 || mode == 3)
 			{
 				panelCurrentMoney.SetActive(true);
 				panelTimer.SetActive(false);
@@ -647,7 +647,7 @@ public class FGGame : MonoBehaviour
 			}
 		}
 		// Free modes have no time limit.
-		if (mod != 2 && mod != 3)
+		if (mode != 2 && mode != 3)
 		StartCoroutine(Timer(60));
 	}
 	public void SetDriftPointText ()

@@ -230,7 +230,7 @@ public class FGMenu : MonoBehaviour
     {
         UIModes.SetActive(false);
         UILoading.SetActive(true);
-        FGGame.mod = mode;
+        FGGame.mode = mode;
 
         // The mode must be within modeSceneIds, or this throws before any loading starts.
         StartCoroutine(LoadScene(modeSceneIds[mode]));

@@ -161,7 +161,7 @@ public class DriftTests
         Open(0);
         PlayerPrefs.SetInt("mod0level", 19);
         Run("StartGame 0", "wait 0.05", "collect", "collect", "collect", "wait 0.05", "ButtonNextLevel", "wait 1");
-        Assert.Equal((1, 19), (FGGame.mod, PlayerPrefs.GetInt("mod0level")));
+        Assert.Equal((1, 19), (FGGame.mode, PlayerPrefs.GetInt("mod0level")));
         Assert.Equal(("1,000", 2000), (Text("textEndLevelAward"), PlayerPrefs.GetInt("balance")));
         Run("NextGame", "wait 0.05");
         Assert.True(Shown("panelDriftTarget"));

@@ -19,7 +19,7 @@ static class Game
         PlayerPrefs.path = Path.Combine(Path.GetTempPath(), "drift-tests-" + Environment.ProcessId, "playerprefs.txt");
         PlayerPrefs.DeleteAll();
         FGMenu.language = -1;
-        FGGame.mod = 0;
+        FGGame.mode = 0;
         Time.timeScale = 1f;
         AudioListener.volume = 1f;
         Scenes.Setup();

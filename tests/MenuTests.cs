@@ -118,7 +118,7 @@ public class MenuTests
         Assert.True(Get<Slider>("sliderLoading").value > 0f);
         Run("wait 0.05");
         Assert.Equal("Drift1", SceneManager.GetActiveScene().name);
-        Assert.Equal(1, FGGame.mod);
+        Assert.Equal(1, FGGame.mode);
     }
 
     [Fact]
