@@ -253,7 +253,7 @@ public class FGGame : MonoBehaviour
         // Only the first material slot takes the chosen color; the other slots keep their current
         // materials.
         newM[0] = carColors[i];
-        carBody.gameObject.GetComponent<Renderer>().materials = newM;
+        carBody.GetComponent<Renderer>().materials = newM;
 	}
 	void LoadWindowFilm ()
 	{
@@ -263,7 +263,7 @@ public class FGGame : MonoBehaviour
  			newM[j] = carGlass.GetComponent<Renderer>().materials[j];
  		}
         newM[0] = carWindowFilms[i];
-        carGlass.gameObject.GetComponent<Renderer>().materials = newM;
+        carGlass.GetComponent<Renderer>().materials = newM;
 	}
 	void LoadPlate ()
 	{

@@ -175,8 +175,8 @@ public class FGMenu : MonoBehaviour
     {
         // The "0,000" format always shows four digits, so 1000 shows as "1,000" and 250 as
         // "0,250".
-        textBalance.GetComponent<Text>().text = PlayerPrefs.GetInt("balance", 0).ToString("0,000");
-        textBalanceInCustomize.GetComponent<Text>().text = PlayerPrefs.GetInt("balance", 0).ToString("0,000");
+        textBalance.text = PlayerPrefs.GetInt("balance", 0).ToString("0,000");
+        textBalanceInCustomize.text = PlayerPrefs.GetInt("balance", 0).ToString("0,000");
     }
 
     void LoadProgress()
@@ -185,11 +185,11 @@ public class FGMenu : MonoBehaviour
         {
             // Turkish reads its prefix from translate[0]. Example: level 25 of 100 gives 25; the
             // int cast truncates, so 1 of 3 would give 33.
-            textProgress.GetComponent<Text>().text = textProgress.GetComponent<FGLocalizedText>().translate[language - 1] + string.Empty + (int)((float)PlayerPrefs.GetInt("level", 0) / (float)totalLevel * 100f);
+            textProgress.text = textProgress.GetComponent<FGLocalizedText>().translate[language - 1] + (int)((float)PlayerPrefs.GetInt("level", 0) / totalLevel * 100f);
         }
         else
         {
-            textProgress.GetComponent<Text>().text = "Progress %" + (int)((float)PlayerPrefs.GetInt("level", 0) / (float)totalLevel * 100f);
+            textProgress.text = "Progress %" + (int)((float)PlayerPrefs.GetInt("level", 0) / totalLevel * 100f);
         }
     }
 
@@ -658,7 +658,7 @@ public class FGMenu : MonoBehaviour
             // Below 1000 the plain format is used to avoid a leading zero like "0,250".
             if (price < 1000)
             {
-                textPrice.text = price.ToString(string.Empty);
+                textPrice.text = price.ToString();
             }
             else
             {
